@@ -42,12 +42,13 @@ namespace Example
             if (Core.HasInstalled)
             {
                 Console.WriteLine("更新 " + Core.PreVersion + ": " + Core.InstallPath);
-                Run("CopyAllFile", () => Core.CopyAllFile(Core.InstallPath, progress));
-                Run("UpdateRegedit", Core.UpdateRegedit);
+                if (Run("CopyAllFile", () => Core.CopyAllFile(Core.InstallPath, progress)))
+                {
+                    Run("UpdateRegedit", Core.UpdateRegedit);
+                }
             }
-            else
+            else if (Run("CopyAllFile", () => Core.CopyAllFile(dir, progress)))
             {
-                Run("CopyAllFile", () => Core.CopyAllFile(dir, progress));
                 Run("AddRegedit", () => Core.AddRegedit(dir));
                 Run("CreateShortcut", () => Core.CreateShortcut(dir));
                 Run("CreateProgramsShortcut", () => Core.CreateProgramsShortcut(dir, Core.ControlPanelDisplayName));
@@ -75,15 +76,17 @@ namespace Example
             Run(name, () => Console.WriteLine(name + ": " + check()));
         }
 
-        private static void Run(string name, Action action)
+        private static bool Run(string name, Action action)
         {
             try
             {
                 action();
+                return true;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(name + " 失败" + ex.Message);
+                return false;
             }
         }
     }

@@ -68,7 +68,7 @@ namespace Installer
                         // "14", so 14. A value without a dot makes the length negative, and the
                         // exception ends in the catch with false.
                         int i = Convert.ToInt32(version.Substring(1, version.IndexOf('.') - 1));
-                        if (i >= 14) { return true; }
+                        if (i >= 14) { registryKey.Close(); return true; }
                     }
                     registryKey.Close();
                 }
@@ -87,7 +87,7 @@ namespace Installer
                             return false;
                         }
                         int i = Convert.ToInt32(version.Substring(1, version.IndexOf('.') - 1));
-                        if (i >= 14) { return true; }
+                        if (i >= 14) { regKey.Close(); return true; }
                     }
                     regKey.Close();
                 }
@@ -121,7 +121,7 @@ namespace Installer
                             return false;
                         }
                         int i = Convert.ToInt32(version.Substring(1, version.IndexOf('.') - 1));
-                        if (i >= 14) { return true; }
+                        if (i >= 14) { registryKey.Close(); return true; }
                     }
                     registryKey.Close();
                 }
@@ -139,7 +139,7 @@ namespace Installer
                             return false;
                         }
                         int i = Convert.ToInt32(version.Substring(1, version.IndexOf('.') - 1));
-                        if (i >= 14) { return true; }
+                        if (i >= 14) { regKey.Close(); return true; }
                     }
                     regKey.Close();
                 }
@@ -232,7 +232,7 @@ namespace Installer
                     int relNum = (int) ndpKey.GetValue("Release");
                     // Checking the release key, see https://msdn.microsoft.com/en-us/library/ee942965(v=vs.110).aspx for
                     // information on the release keys
-                    return relNum <= release;
+                    return relNum >= release;
                 }
                 return false;
             }
@@ -447,22 +447,27 @@ namespace Installer
                 Directory.CreateDirectory(dir);
             }
             // The whole resource is held in memory, and FileMode.Create overwrites an existing
-            // file. Errors here are logged and swallowed, so one failed file does not stop the
-            // install. A failure in CreateDirectory above is not caught.
+            // file. Errors here are logged and thrown on, so a failed file stops the install. A
+            // failure in CreateDirectory above is not caught.
             try
             {
                 byte[] MyData = new byte[mystream.Length];
                 mystream.Read(MyData, 0, MyData.Length);
                 mystream.Seek(0, SeekOrigin.Begin);
-                FileStream fs = new FileStream(targetPath + "/" + sourceFile, FileMode.Create);
-                BinaryWriter w = new BinaryWriter(fs);
-                w.Write(MyData);
-                w.Close();
-                fs.Close();
+                using (FileStream fs = new FileStream(targetPath + "/" + sourceFile, FileMode.Create))
+                using (BinaryWriter w = new BinaryWriter(fs))
+                {
+                    w.Write(MyData);
+                }
             }
             catch (Exception ex)
             {
                 Console.WriteLine("CopyEmbedFile 失败" + ex.Message);
+                throw;
+            }
+            finally
+            {
+                mystream.Dispose();
             }
         }
 

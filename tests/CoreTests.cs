@@ -85,13 +85,15 @@ namespace Installer.Tests
         }
 
         [Fact]
-        public void DotNetReleaseComparedAsWritten()
+        public void DotNetReleaseAtLeastTheRequested()
         {
             const string ndp = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full\";
             Assert.False(Core.GetDotNetRelease());
             SetValue(ndp, "Release", 378389);
             Assert.True(Core.GetDotNetRelease());
             SetValue(ndp, "Release", 461808);
+            Assert.True(Core.GetDotNetRelease());
+            SetValue(ndp, "Release", 378388);
             Assert.False(Core.GetDotNetRelease());
         }
 
